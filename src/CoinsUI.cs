@@ -1,0 +1,52 @@
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// Shows config start coins plus the current game score, refreshed on each OnUpdateUI event.
+/// </summary>
+public class CoinsUI : MonoBehaviour
+{
+    [SerializeField] private TMP_Text coinsText;
+    private int currCoins;
+    private int startCoins = 0;
+    private GameManager gameManager;
+
+    private void Start()
+    {
+        startCoins = ServiceLocator.Get<ProgressManager>().gameConfig.coins;
+        // Cast through object so a manager that is not a GameManager gives null rather than a
+        // compile error; GetScore then throws on null.
+        gameManager = (object)TurnBasedGameManager.Instance as GameManager;
+        currCoins = startCoins + gameManager.GetScore();
+        
+        SubscribeDependencies();
+        UpdateUI();
+    }
+
+    private void SubscribeDependencies(){
+        EventBus.OnUpdateUI += OnScoreUpdated;
+    }
+
+    private void UnsubscribeDependencies()
+    {
+        EventBus.OnUpdateUI -= OnScoreUpdated;
+    }
+
+    private void OnScoreUpdated()
+    {
+        if (!gameManager) return;
+
+        currCoins = startCoins + gameManager.GetScore();
+        UpdateUI();
+    }
+
+    private void UpdateUI()
+    {
+        coinsText.text = $"{currCoins}";
+    }
+
+    private void OnDestroy()
+    {
+        UnsubscribeDependencies();
+    }
+}
