@@ -1,0 +1,11 @@
+namespace Client
+{
+    public enum ButtonAction
+    {
+        None,
+        StartGame,
+        OpenMainMenu,
+        Quit,
+        NextTrack
+    }
+}

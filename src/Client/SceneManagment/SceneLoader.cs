@@ -1,0 +1,54 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Client.SceneManagment
+{
+    public static class SceneLoader
+    {
+        private const string MenuScene = "Menu";
+        private const string GameScene = "Game";
+        private const string UpgradeScene = "Upgrade";
+        private const string WinScene = "Win";
+        private const string ComicBadScene = "ComicBad";
+        private const string ComicGoodScene = "ComicGood";
+
+        public static void StartGame()
+        {
+            SceneManager.LoadScene(GameScene);
+            EventBus.TriggerGameStart();
+        }
+
+        public static void OpenMenu()
+        {
+            SceneManager.LoadScene(MenuScene);
+            EventBus.TriggerMenuEnter();
+        }
+
+        public static void OpenUpgradeScene()
+        {
+            SceneManager.LoadScene(UpgradeScene);
+        }
+
+        public static void StartComicWin()
+        {
+            SceneManager.LoadScene(WinScene);
+        }
+
+        public static void StartComicWinBad()
+        {
+            SceneManager.LoadScene(ComicBadScene);
+            EventBus.TriggerComicStart();
+        }
+
+        public static void StartComicWinGood()
+        {
+            SceneManager.LoadScene(ComicGoodScene);
+            EventBus.TriggerComicStart();
+        }
+
+        public static void Quit()
+        {
+            Application.Quit();
+        }
+    }
+}

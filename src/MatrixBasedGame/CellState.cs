@@ -1,0 +1,9 @@
+namespace MatrixBasedGame
+{
+    public enum CellState
+    {
+        Empty,
+        Wall,
+        Door
+    }
+}

@@ -1,0 +1,8 @@
+namespace TurnBasedGame
+{
+    public enum GameState
+    {
+        MainCharacterTurn,
+        EnemyCharacterTurn
+    }
+}

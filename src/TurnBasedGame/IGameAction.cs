@@ -1,0 +1,8 @@
+namespace TurnBasedGame
+{
+    public interface IGameAction
+    {
+        void Execute(IGameCharacter character);
+        IGameAction Clone();
+    }
+}
