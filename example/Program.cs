@@ -15,6 +15,8 @@ namespace Example
 {
     public static class Program
     {
+        private static bool printing;
+
         public static void Main()
         {
             Start();
@@ -25,7 +27,8 @@ namespace Example
         /// <summary>Registers the scenes and loads the one that holds the start's object.</summary>
         public static void Start()
         {
-            PrintEvents();
+            if (!printing) PrintEvents();
+            printing = true;
             Host.SoundPlayed = (source, clip) => Host.Log($"sound: {clip.name}");
             Scenes.Register();
             Host.Start(typeof(GameBootstrap).Assembly);

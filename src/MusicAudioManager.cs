@@ -60,6 +60,7 @@ public class MusicAudioManager : MonoBehaviour
     }
     private void PlayComicMusic()
     {
+        CancelInvoke();
         PlayMusic(MusicType.ComicMusic);
     }
 
@@ -110,6 +111,7 @@ public class MusicAudioManager : MonoBehaviour
     /// </summary>
     private void PlayGameMusic()
     {
+        CancelInvoke();
         if (gameMusicPlaylist != null && gameMusicPlaylist.TrackCount > 0)
         {
             PlayPlaylist(gameMusicPlaylist, 0.5f);
