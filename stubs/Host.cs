@@ -289,9 +289,10 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Newest first, as the engine tends to call behaviours of the same execution order.</summary>
         private static void Broadcast(string message)
         {
-            foreach (Behaviour b in behaviours.ToArray())
+            foreach (Behaviour b in behaviours.AsEnumerable().Reverse().ToArray())
             {
                 if (b.started && b.isActiveAndEnabled) Send(b, message);
             }
