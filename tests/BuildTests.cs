@@ -6,7 +6,7 @@ public class BuildTests : GameTest
     private static string Coins => Find("CoinsText").GetComponent<TMPro.TMP_Text>().text;
 
     [Fact]
-    public void AtTheStageEndTheCameraIsFreeAndAPaidForRoomFollowsThePointerTurnsAndPlacedStartsTheNextStage()
+    public void AtTheStageEndTheCameraIsFreeAndAPaidForRoomFollowsThePointerTurnsAndPlacedStartsTheNextStageItsCoinsKept()
     {
         Play();
         float wait = PlayFirstStage();
@@ -51,5 +51,11 @@ public class BuildTests : GameTest
         Run("frames 10");
         HeroineWins(wait);
         Near(corridor.Find("Spawns/Spawn").position, Find("Ghost_4").transform.position);
+
+        for (int i = 0; i < 4; i++) LoseTurn();
+        Run("frames 1");
+        Assert.Equal("Upgrade", Host.ActiveScene);
+        Restart();
+        Assert.Equal(2, Service<ProgressManager>().gameConfig.coins);
     }
 }

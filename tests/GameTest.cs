@@ -95,6 +95,14 @@ public abstract class GameTest : IDisposable
         Steer(Heroine, () => Find("Key").transform.position, () => Count("event: OnPlayerWin") > wins);
     }
 
+    /// <summary>Starts the turn and waits until it is lost: the heroine runs out of time, or reaches the goal in a ghost's turn.</summary>
+    protected void LoseTurn()
+    {
+        int losses = Count("event: OnPlayerLoose");
+        Run("tap F");
+        FramesUntil(() => Count("event: OnPlayerLoose") > losses);
+    }
+
     /// <summary>
     /// The three turns of the first stage: the heroine wins, the ghost catches her, she wins again, waiting
     /// out the ghost's replayed tether. Gives that wait.

@@ -7,25 +7,19 @@ public class LossTests : GameTest
     private static int LitIcons() =>
         Find("FearIcons").transform.Cast<Transform>().Count(icon => icon.Find("Icon").GetComponent<Image>().color == Color.white);
 
-    private void Lose(int losses)
-    {
-        Run("tap F");
-        FramesUntil(() => Count("event: OnPlayerLoose") == losses);
-    }
-
     [Fact]
     public void LossesRestartTheTurnAndLightFearIconsWinsPutThemOutAndOneLossTooManyEndsTheGame()
     {
         Play();
         Vector3 spawn = Heroine.position;
-        Lose(1);
+        LoseTurn();
         Assert.Contains("event: OnTimerEnd", log);
         Assert.Equal(1, LitIcons());
         Assert.Equal(spawn, Heroine.position);
 
         HeroineWins(0f);
         Assert.Equal(0, LitIcons());
-        Lose(2);
+        LoseTurn();
         Assert.Contains("event: OnGirlWin", log);
         Assert.Equal(1, LitIcons());
         Assert.Equal(2, Count("event: OnStartEnemyTurn"));
@@ -37,11 +31,11 @@ public class LossTests : GameTest
         Assert.Equal(1, LitIcons());
         Assert.Equal(spawn, Heroine.position);
 
-        Lose(4);
-        Lose(5);
+        LoseTurn();
+        LoseTurn();
         Assert.Equal(3, LitIcons());
         Assert.DoesNotContain("event: OnGameEnd", log);
-        Lose(6);
+        LoseTurn();
         Assert.Contains("event: OnGameEnd", log);
         Run("frames 1");
         Assert.Equal("Upgrade", Host.ActiveScene);

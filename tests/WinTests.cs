@@ -39,5 +39,7 @@ public class WinTests : GameTest
         SceneLoader.StartComicWin();
         Run("frames 2", "click GoodEnding", "frames 1");
         Assert.Equal("ComicGood", Host.ActiveScene);
+        Restart();
+        Assert.True(Service<ProgressManager>().IsNewGameDtata());
     }
 }

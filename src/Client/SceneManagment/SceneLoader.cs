@@ -18,8 +18,13 @@ namespace Client.SceneManagment
             EventBus.TriggerGameStart();
         }
 
+        /// <summary>
+        /// Time runs again, since the pause menu opens the menu with time stopped and the menu music
+        /// starts after a delay in game time.
+        /// </summary>
         public static void OpenMenu()
         {
+            Time.timeScale = 1f;
             SceneManager.LoadScene(MenuScene);
             EventBus.TriggerMenuEnter();
         }
