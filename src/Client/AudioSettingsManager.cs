@@ -29,32 +29,19 @@ namespace Client
         public float GetSFXVolume() => settings.sfxVolume;
         public float GetUIVolume() => settings.uiVolume;
 
-        public void SetMasterVolume(float value)
-        {
-            settings.masterVolume = value;
-            settings.Save();
-            Apply("MasterVolume", value);
-        }
+        public void SetMasterVolume(float value) => Set(ref settings.masterVolume, "MasterVolume", value);
+        public void SetMusicVolume(float value) => Set(ref settings.musicVolume, "MusicVolume", value);
+        public void SetSFXVolume(float value) => Set(ref settings.sfxVolume, "SFXVolume", value);
+        public void SetUIVolume(float value) => Set(ref settings.uiVolume, "UIVolume", value);
 
-        public void SetMusicVolume(float value)
+        /// <summary>
+        /// Keeps the volume in the settings, saves them, and applies it to the mixer.
+        /// </summary>
+        private void Set(ref float volume, string parameter, float value)
         {
-            settings.musicVolume = value;
+            volume = value;
             settings.Save();
-            Apply("MusicVolume", value);
-        }
-
-        public void SetSFXVolume(float value)
-        {
-            settings.sfxVolume = value;
-            settings.Save();
-            Apply("SFXVolume", value);
-        }
-
-        public void SetUIVolume(float value)
-        {
-            settings.uiVolume = value;
-            settings.Save();
-            Apply("UIVolume", value);
+            Apply(parameter, value);
         }
 
         /// <summary>
