@@ -101,7 +101,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Space, Escape, Return, A, D, F, R, S, W, UpArrow, DownArrow, RightArrow, LeftArrow, Mouse0, Mouse1, Mouse2
+        None, Space, Escape, A, D, F, R, S, W, UpArrow, DownArrow, RightArrow, LeftArrow, Mouse0, Mouse1
     }
 
     /// <summary>The keys and buttons the host holds down; a press shows in GetKeyDown for the one frame after it.</summary>

@@ -61,7 +61,6 @@ namespace UnityEngine
     public sealed class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
     }
 
@@ -109,8 +108,8 @@ namespace UnityEngine
                 }
                 else
                 {
-                    Host.SendMessage(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b, otherCollider = a });
-                    Host.SendMessage(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = b });
+                    Host.SendMessage(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b });
+                    Host.SendMessage(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a });
                 }
             }
         }
