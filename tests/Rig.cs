@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>A fresh stand-in engine, with saved data in a folder of its own, and one fixed step per frame.</summary>
@@ -23,15 +22,7 @@ public abstract class Rig : IDisposable
     }
 
     /// <summary>Sets a field as the inspector would, private ones and those of base classes included.</summary>
-    protected static void Set(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new ArgumentException(field);
-    }
+    protected static void Set(object target, string field, object value) => Example.Scenes.Set(target, field, value);
 
     protected static void Frames(int count)
     {
