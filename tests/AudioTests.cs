@@ -48,11 +48,10 @@ public class AudioTests : GameTest
         Assert.True(Time.time - started >= 39.5f, "the next clip waits for the first to end");
     }
 
-    private const string Busy = "Warning: [SFXAudioManager] All audio sources busy";
-
     [Fact]
     public void MoreSoundEffectsAtOnceThanSourcesEachPlayAndTheOldestSourceIsTakenAgain()
     {
+        int Busy() => log.Count(l => l.StartsWith("Warning: [SFXAudioManager] All audio sources busy"));
         var played = new List<AudioSource>();
         var report = Host.SoundPlayed;
         Host.SoundPlayed = (source, clip) => { played.Add(source); report(source, clip); };
@@ -64,15 +63,14 @@ public class AudioTests : GameTest
         foreach (string effect in new[] { "GirlWin", "EnemyLoose", "EnemyWin", "GirlLoose" }) Assert.Contains("sound: sfx_" + effect, log);
         Assert.Equal(3, played.Take(3).Distinct().Count());
         Assert.Same(played[0], played[3]);
-        Assert.Contains(log, l => l.StartsWith(Busy));
+        Assert.Equal(1, Busy());
         Assert.Equal(3, Playing("SFX").Count);
 
         Run("frames 70");
         Assert.Empty(Playing("SFX"));
-        int busy = log.Count(l => l.StartsWith(Busy));
         EventBus.TriggerGirlWin();
         EventBus.TriggerEnemyWin();
-        Assert.Equal(busy, log.Count(l => l.StartsWith(Busy)));
+        Assert.Equal(1, Busy());
         Assert.NotSame(played[4], played[5]);
     }
 
