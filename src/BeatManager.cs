@@ -134,6 +134,8 @@ public class BeatManager : MonoBehaviour
     private void OnApplicationPause(bool pauseStatus)
     {
         isPaused = pauseStatus;
+        // Pausing ends the run, so the resume below realigns instead of firing the missed beats.
+        if (pauseStatus) isRunning = false;
 
         // Restart listening when app resumes
         if (!pauseStatus && targetAudioSource != null && targetAudioSource.isPlaying && !isRunning)

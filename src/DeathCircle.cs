@@ -137,7 +137,8 @@ public class DeathCircle : MonoBehaviour
 
         if (pool == null || direction == Vector2.zero)
         {
-            Deactivate();
+            // Forced, since with nowhere to fly there is no return to wait for.
+            Deactivate(true);
             return;
         }
 

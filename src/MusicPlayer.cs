@@ -65,11 +65,15 @@ public class MusicPlayer : MonoBehaviour
         if (newTrack?.clip == null)
             return;
 
+        // A running fade gives way, so the newest request always plays.
+        StopAllCoroutines();
+        isFading = false;
+
         if (fadeDuration <= 0f)
         {
             // Immediate switch without coroutine
-            StopAllCoroutines();
             currentSource.Stop();
+            nextSource.Stop();
 
             PlayTrack(currentSource, newTrack);
             currentMusicType = type;
@@ -129,6 +133,10 @@ public class MusicPlayer : MonoBehaviour
         // Stop playlist
 
         StopPlaylist();
+        // A running crossfade ends here, or it would start its track again once done.
+        StopAllCoroutines();
+        isFading = false;
+        nextSource.Stop();
 
         if (fadeDuration <= 0f)
         {
@@ -170,8 +178,18 @@ public class MusicPlayer : MonoBehaviour
         currentSource.volume = startVolume;
     }
 
-    public void PauseMusic() => currentSource.Pause();
-    public void ResumeMusic() => currentSource.UnPause();
+    public void PauseMusic()
+    {
+        currentSource.Pause();
+        // A paused track reports not playing, so the track-end check waits until the resume.
+        if (trackEndCoroutine != null) StopCoroutine(trackEndCoroutine);
+    }
+
+    public void ResumeMusic()
+    {
+        currentSource.UnPause();
+        if (trackEndCoroutine != null) StartTrackEndCheck();
+    }
 
     public void SetVolume(float volume, MusicType? type = null)
     {
@@ -250,10 +268,13 @@ public class MusicPlayer : MonoBehaviour
             return;
         }
 
+        StopAllCoroutines();
+        isFading = false;
+
         if (fadeDuration <= 0f)
         {
-            StopAllCoroutines();
             currentSource.Stop();
+            nextSource.Stop();
 
             PlayClipDirect(currentSource, clip, volume, loop);
             currentMusicType = MusicType.None;

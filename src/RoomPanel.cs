@@ -124,10 +124,10 @@ public class RoomPanel : MonoBehaviour
         var randomRooms = GetRandomRooms(3);
 
         // When none of the offered rooms fits or is affordable, only the first slot is swapped for
-        // the first valid unlocked room.
+        // the first valid unlocked room, if there is one.
         if (!ValidateRooms(randomRooms))
         {
-            randomRooms[0] = PickFirstAvailableRoom();
+            randomRooms[0] = PickFirstAvailableRoom() ?? randomRooms[0];
         }
 
         ShowRooms(randomRooms);

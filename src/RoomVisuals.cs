@@ -43,6 +43,7 @@ public class RoomVisuals : MonoBehaviour
         EventBus.OnStartMainCharTurn += OnStartMainCharTurn;
         // A new stage starting gets the same look as the player's turn.
         EventBus.OnGameStageStarted += OnStartMainCharTurn;
+        EventBus.OnGameStageEnded += OnGameStageEnded;
         if (isUI)
         {
             // Only UI objects switch to the enemy look when a stage ends.
@@ -56,6 +57,7 @@ public class RoomVisuals : MonoBehaviour
         EventBus.OnStartEnemyTurn -= OnStartEnemyTurn;
         EventBus.OnStartMainCharTurn -= OnStartMainCharTurn;
         EventBus.OnGameStageStarted -= OnStartMainCharTurn;
+        EventBus.OnGameStageEnded -= OnGameStageEnded;
         if (isUI)
         {
             EventBus.OnGameStageEnded -= OnStartEnemyTurn;
@@ -80,10 +82,11 @@ public class RoomVisuals : MonoBehaviour
 
     private void OnStartEnemyTurn()
     {
-       // Hide-for-enemies objects need a SpriteRenderer; with only an Image this line throws.
+       // Hide-for-enemies objects hide their SpriteRenderer, or else their Image.
        if (isHideForEnemies)
        {
-            spriteRenderer.enabled = false;
+            if (spriteRenderer != null) spriteRenderer.enabled = false;
+            else if (image != null) image.enabled = false;
             return;
        }
 
@@ -102,7 +105,8 @@ public class RoomVisuals : MonoBehaviour
     {
         if (isHideForEnemies)
         {
-            spriteRenderer.enabled = true;
+            if (spriteRenderer != null) spriteRenderer.enabled = true;
+            else if (image != null) image.enabled = true;
         }
 
         if (isVisual)

@@ -44,9 +44,9 @@ public class VolumeSlider : MonoBehaviour
         };
 
         // A stored 0.73 becomes 7.3 and the whole-number slider rounds it to 7.
-        slider.value = currentVolume * maxStep;
-        // Called directly so the volume is pushed even when the value did not change and no event
-        // fired.
+        slider.SetValueWithoutNotify(currentVolume * maxStep);
+        // Set without the event and pushed once here, so the volume is applied, and its sound
+        // played, once at startup.
         OnVolumeChanged(slider.value);
 
         ApplyColorsFromPalette();

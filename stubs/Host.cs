@@ -169,6 +169,17 @@ namespace UnityEngine
             foreach (Transform child in go.transform.children) Collect(child.gameObject, name, found);
         }
 
+        /// <summary>
+        /// The player loses focus for that long: OnApplicationPause(true) goes to every live behaviour, no
+        /// frame runs while audio time goes on, then OnApplicationPause(false).
+        /// </summary>
+        public static void PauseApplication(float seconds)
+        {
+            foreach (Behaviour b in Live<Behaviour>().ToArray()) Send(b, "OnApplicationPause", true);
+            AudioSettings.dspTime += seconds;
+            foreach (Behaviour b in Live<Behaviour>().ToArray()) Send(b, "OnApplicationPause", false);
+        }
+
         public static void Press(KeyCode key) => Input.Press(key);
         public static void Release(KeyCode key) => Input.Release(key);
         public static void Scroll(float delta) => Input.scrollNext += delta;

@@ -178,14 +178,16 @@ namespace UnityEngine.UI
         public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value); } }
         public float value { get => m_Value; set => Set(value); }
 
+        public void SetValueWithoutNotify(float input) => Set(input, false);
+
         /// <summary>Clamped to the range and rounded when whole; raises onValueChanged only on a change.</summary>
-        private void Set(float input)
+        private void Set(float input, bool notify = true)
         {
             float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
             if (m_WholeNumbers) v = Mathf.RoundToInt(v);
             if (v == m_Value) return;
             m_Value = v;
-            onValueChanged.Invoke(v);
+            if (notify) onValueChanged.Invoke(v);
         }
     }
 

@@ -44,8 +44,37 @@ public class AudioTests : GameTest
         Play();
         Assert.Equal("game_track_1", Assert.Single(Playing("Music")).clip.name);
         float started = Time.time;
+        Run("frames 30");
+        music.PauseMusic();
+        Run("frames 60");
+        Assert.Empty(Playing("Music"));
+        music.ResumeMusic();
         FramesUntil(() => Count("sound: game_track_2") == 1, 1300);
-        Assert.True(Time.time - started >= 39.5f, "the next clip waits for the first to end");
+        Assert.True(Time.time - started >= 41.5f, "the next clip waits for the first to end, the pause left out");
+    }
+
+    [Fact]
+    public void ARequestOrAStopDuringACrossfadeTakesOverFromIt()
+    {
+        MusicAudioManager music = Service<MusicAudioManager>();
+        Run("frames 240");
+        music.PlayMusic(MusicType.ComicMusic, 1f);
+        Run("frames 30");
+        music.PlayMusic(MusicType.GameMusic, 1f);
+        Run("frames 70");
+        Assert.Equal("game_theme", Assert.Single(Playing("Music")).clip.name);
+
+        music.PlayMusic(MusicType.TitresMusic, 1f);
+        Run("frames 30");
+        music.PlayMusic(MusicType.MenuMusic, 0f);
+        Run("frames 70");
+        Assert.Equal("menu_theme", Assert.Single(Playing("Music")).clip.name);
+
+        music.PlayMusic(MusicType.ComicMusic, 1f);
+        Run("frames 30");
+        music.StopMusic(0.5f);
+        Run("frames 70");
+        Assert.Empty(Playing("Music"));
     }
 
     [Fact]
@@ -110,10 +139,17 @@ public class AudioTests : GameTest
         Run("frames 121");
         Assert.Equal(new[] { "beat 1 at 0", "beat 2 at 0", "beat 3 at 0", "beat 4 at 0", "bar 1" }, heard);
 
+        // Beats missed while the player was away are not fired in a burst: listening starts again in step.
+        Host.PauseApplication(2f);
+        Run("frames 1");
+        Assert.Equal(5, heard.Count);
+        Run("frames 30");
+        Assert.StartsWith("beat 1 at ", Assert.Single(heard.Skip(5)));
+
         Service<MusicAudioManager>().StopMusic(0f);
         Run("frames 2");
         Assert.False(beats.IsRunning);
         Run("frames 60");
-        Assert.Equal(5, heard.Count);
+        Assert.Equal(6, heard.Count);
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 public class BlockTests : Rig
@@ -26,6 +27,26 @@ public class BlockTests : Rig
         Assert.Equal("DWWD", Sides(block));
         block.transform.rotation = Quaternion.Euler(0f, 0f, 100f);
         Assert.Equal("WWDD", Sides(block));
+    }
+
+    [Fact]
+    public void AnEmptySideIsLeftUndrawnAndTheSpawnPointsAreStillCollected()
+    {
+        Block open = null;
+        Host.Build(() =>
+        {
+            var room = new GameObject("Open");
+            var spawns = new GameObject("Spawns");
+            spawns.transform.SetParent(room.transform, false);
+            var spawn = new GameObject("Spawn");
+            spawn.transform.SetParent(spawns.transform, false);
+            new GameObject("NumberSprite", typeof(SpriteRenderer)).transform.SetParent(spawn.transform, false);
+            open = MakeBlock(room, "DEWE");
+            Set(open, "EnemySpawnPointsParent", spawns.transform);
+        });
+
+        Assert.Equal(new[] { open.transform.Find("Spawns/Spawn") }, open.EnemySpawnPoints);
+        Assert.Equal(new[] { "Spawns", "Outline(Clone)", "Door(Clone)", "Wall(Clone)" }, open.transform.Cast<Transform>().Select(t => t.name));
     }
 
     [Fact]

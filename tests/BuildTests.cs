@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -57,5 +59,19 @@ public class BuildTests : GameTest
         Assert.Equal("Upgrade", Host.ActiveScene);
         Restart();
         Assert.Equal(2, Service<ProgressManager>().gameConfig.coins);
+    }
+
+    [Fact]
+    public void WhenNoUnlockedRoomFitsOrIsAffordableTheOfferIsStillShown()
+    {
+        Play();
+        var unlocked = (List<RoomConfig>)typeof(RoomPanel).GetField("availableRooms", BindingFlags.NonPublic | BindingFlags.Instance)
+            .GetValue(Find("RoomPanel").GetComponent<RoomPanel>());
+        unlocked.RemoveAll(room => room.cost >= 0);
+        PlayFirstStage();
+
+        GameObject offered = Assert.Single(Host.FindAll("RoomButton(Clone)"));
+        Assert.False(offered.GetComponent<Button>().interactable);
+        Assert.DoesNotContain(log, line => line.StartsWith("Error"));
     }
 }

@@ -13,7 +13,7 @@ public class ControllerTests : Rig
         private int step;
 
         public void Move(Vector2 movement) => calls.Add($"{step} move {movement}");
-        public void LightShoot(Vector2 direction) => calls.Add($"{step} shoot {direction.normalized}");
+        public void LightShoot(Vector2 direction) => calls.Add($"{step} shoot {direction}");
         public void SetController(ICharacterController controller) => this.controller = controller;
 
         private void FixedUpdate()

@@ -29,11 +29,11 @@ public class DeathCircleTests : Rig
         pool.Initialize(prefab, 1);
     }
 
-    private void Fire()
+    private void Fire(float x = 3f, float y = 4f)
     {
         circle = pool.GetProjectile().GetComponent<DeathCircle>();
         circle.OnDeactivated += Pooled;
-        circle.Initialize(owner, new Vector2(3f, 4f), pool);
+        circle.Initialize(owner, new Vector2(x, y), pool);
     }
 
     private void Pooled(DeathCircle c)
@@ -80,7 +80,7 @@ public class DeathCircleTests : Rig
     }
 
     [Fact]
-    public void AHitTurnsItBackOnceAndAForcedStopPoolsItAtOnce()
+    public void AHitTurnsItBackOnceAndAForcedStopOrNowhereToFlyPoolsItAtOnce()
     {
         Fire();
         Frames(10);
@@ -98,5 +98,12 @@ public class DeathCircleTests : Rig
         Assert.False(circle.gameObject.activeSelf);
         Assert.Equal(new[] { circle }, pooled);
         Assert.Same(circle.gameObject, pool.GetProjectile());
+
+        pool.ReturnProjectile(circle.gameObject);
+        pooled.Clear();
+        Fire(0f, 0f);
+        Host.Frame();
+        Assert.False(circle.gameObject.activeSelf);
+        Assert.Equal(new[] { circle }, pooled);
     }
 }

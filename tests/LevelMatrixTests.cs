@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 public class LevelMatrixTests : Rig
 {
@@ -88,6 +89,31 @@ public class LevelMatrixTests : Rig
         other.transform.Rotate(0f, 0f, 180f);
         Assert.NotNull(PlaceAt(other, Cell(0, 1)));
         Assert.Equal(new[] { (Vector2)Cell(2, 1), (Vector2)Cell(0, 1) }, added);
+    }
+
+    [Fact]
+    public void ARoomPlacedByDraggingFreesItsCellWhenPickedUpAgain()
+    {
+        Host.Build(() =>
+        {
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            var camera = new GameObject("MainCamera").AddComponent<Camera>();
+            camera.tag = "MainCamera";
+            camera.transform.position = new Vector3(0f, 0f, -10f);
+        });
+        var drag = room.gameObject.AddComponent<BlockDraggable>();
+        Set(drag, "block", room);
+        drag.mtx = matrix;
+        room.transform.Rotate(0f, 0f, 180f);
+        room.transform.position = Cell(2, 1);
+        Host.PointAt(Cell(2, 1));
+
+        drag.StartDrag(Input.mousePosition);
+        Host.Press(KeyCode.Mouse0);
+        Host.Frame();
+        Assert.DoesNotContain((2, 1), matrix.CalculateAllPossibleConfigurations().Keys);
+        drag.StartDrag(Input.mousePosition);
+        Assert.Contains((2, 1), matrix.CalculateAllPossibleConfigurations().Keys);
     }
 
     [Fact]

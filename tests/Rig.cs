@@ -29,7 +29,7 @@ public abstract class Rig : IDisposable
         for (int i = 0; i < count; i++) Host.Frame();
     }
 
-    /// <summary>A room on the object, sides given as up, right, down, left: 'D' door, 'W' wall.</summary>
+    /// <summary>A room on the object, sides given as up, right, down, left: 'D' door, 'W' wall, 'E' empty.</summary>
     protected static Block MakeBlock(GameObject go, string urdl)
     {
         go.AddComponent<RectTransform>();
@@ -43,7 +43,7 @@ public abstract class Rig : IDisposable
 
     protected static void SetSides(Block block, string urdl)
     {
-        CellState[] s = urdl.Select(c => c == 'D' ? CellState.Door : CellState.Wall).ToArray();
+        CellState[] s = urdl.Select(c => c == 'D' ? CellState.Door : c == 'W' ? CellState.Wall : CellState.Empty).ToArray();
         (block.Up, block.Right, block.Down, block.Left) = (s[0], s[1], s[2], s[3]);
     }
 

@@ -189,23 +189,34 @@ namespace MatrixBasedGame
             
             var scale = new Vector3(0.3f, 0.3f, 0.3f); 
             
-            // A null prefab for an Empty side makes Instantiate fail here, so every side is
-            // expected to be a door or wall.
-            var SpawnedUp = Instantiate(draw_debug_inst(Up), transform);
-            SpawnedUp.transform.Translate(0f, cellSize / 2, 0f);
-            SpawnedUp.transform.localScale=scale;
+            // An Empty side has no prefab, so nothing is drawn on it.
+            if (Up != CellState.Empty)
+            {
+                var SpawnedUp = Instantiate(draw_debug_inst(Up), transform);
+                SpawnedUp.transform.Translate(0f, cellSize / 2, 0f);
+                SpawnedUp.transform.localScale=scale;
+            }
             
-            var SpawnedDown = Instantiate(draw_debug_inst(Down), transform);
-            SpawnedDown.transform.Translate(0f, -cellSize / 2, 0f);
-            SpawnedDown.transform.localScale=scale;
+            if (Down != CellState.Empty)
+            {
+                var SpawnedDown = Instantiate(draw_debug_inst(Down), transform);
+                SpawnedDown.transform.Translate(0f, -cellSize / 2, 0f);
+                SpawnedDown.transform.localScale=scale;
+            }
             
-            var Spawned = Instantiate(draw_debug_inst(Right), transform);
-            Spawned.transform.Translate(cellSize / 2, 0f, 0f);
-            Spawned.transform.localScale=scale;
+            if (Right != CellState.Empty)
+            {
+                var Spawned = Instantiate(draw_debug_inst(Right), transform);
+                Spawned.transform.Translate(cellSize / 2, 0f, 0f);
+                Spawned.transform.localScale=scale;
+            }
             
-            var SpawnedLeft = Instantiate(draw_debug_inst(Left), transform);
-            SpawnedLeft.transform.Translate(-cellSize / 2, 0f, 0f);
-            SpawnedLeft.transform.localScale=scale;
+            if (Left != CellState.Empty)
+            {
+                var SpawnedLeft = Instantiate(draw_debug_inst(Left), transform);
+                SpawnedLeft.transform.Translate(-cellSize / 2, 0f, 0f);
+                SpawnedLeft.transform.localScale=scale;
+            }
         }
         
         private bool DoesSatisfyConstraintsWithNumRots(ConstrainedConfiguration constraints, int num)

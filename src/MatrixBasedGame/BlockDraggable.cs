@@ -111,6 +111,7 @@ namespace MatrixBasedGame
                 return;
         
             isFollowing = false;
+            lastOcupiedCells.Add(occupiedCells.cells);
         
             EventBus.TriggerGameStageStarted();
         

@@ -14,6 +14,7 @@ public class PlayerController :ICharacterController
 
 
     private List<List<IGameAction>> recordedActions = new List<List<IGameAction>>();
+    private int lastKeyShotFrame = -1;
     public PlayerController(IGameCharacter character) 
     {
         this.controlledCharacter = character;
@@ -32,10 +33,14 @@ public class PlayerController :ICharacterController
             currentAcitons.Add(moveAction);
         }
 
-        // GetKeyDown can miss presses between fixed steps, while the held mouse button fires every
-        // step; clicks over UI are ignored.
-        if ((Input.GetKeyDown(KeyCode.F) || Input.GetKeyDown(KeyCode.Space) || Input.GetMouseButton(0)) && !EventSystem.current.IsPointerOverGameObject() ) {
-            var shootDir = (Vector2)(Camera.main.ScreenToWorldPoint(Input.mousePosition) - controlledCharacter.transform.position).normalized;
+        // GetKeyDown can miss presses in frames without a fixed step, and a press fires at the first
+        // step of its frame only, while the held mouse button fires every step; clicks over UI are
+        // ignored.
+        bool keyShot = (Input.GetKeyDown(KeyCode.F) || Input.GetKeyDown(KeyCode.Space)) && lastKeyShotFrame != Time.frameCount;
+        if ((keyShot || Input.GetMouseButton(0)) && !EventSystem.current.IsPointerOverGameObject() ) {
+            if (keyShot) lastKeyShotFrame = Time.frameCount;
+            // The depth between camera and character is dropped before normalizing.
+            var shootDir = ((Vector2)(Camera.main.ScreenToWorldPoint(Input.mousePosition) - controlledCharacter.transform.position)).normalized;
             var lightShootAction = new LightShootAction(shootDir);
             currentAcitons.Add(lightShootAction);
         }
