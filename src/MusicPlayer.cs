@@ -136,7 +136,6 @@ public class MusicPlayer : MonoBehaviour
         // A running crossfade ends here, or it would start its track again once done.
         StopAllCoroutines();
         isFading = false;
-        nextSource.Stop();
 
         if (fadeDuration <= 0f)
         {
@@ -145,6 +144,7 @@ public class MusicPlayer : MonoBehaviour
             return;
         }
 
+        nextSource.Stop();
         StartCoroutine(FadeOutAndStop(fadeDuration));
     }
     private void StopPlaylist()
