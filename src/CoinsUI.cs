@@ -14,9 +14,8 @@ public class CoinsUI : MonoBehaviour
     private void Start()
     {
         startCoins = ServiceLocator.Get<ProgressManager>().gameConfig.coins;
-        // Cast through object so a manager that is not a GameManager gives null rather than a
-        // compile error; GetScore then throws on null.
-        gameManager = (object)TurnBasedGameManager.Instance as GameManager;
+        // A manager that is not a GameManager gives null, and GetScore then throws.
+        gameManager = TurnBasedGameManager.Instance as GameManager;
         currCoins = startCoins + gameManager.GetScore();
         
         SubscribeDependencies();

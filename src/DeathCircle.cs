@@ -144,7 +144,7 @@ public class DeathCircle : MonoBehaviour
 
         // While returning, the projectile moves against direction; once it passes the owner the
         // owner-to-projectile vector points opposite to direction, giving an angle over 90.
-        float angleToOwner = Vector2.Angle(direction, (Vector2)(transform.position - owner.transform.position));
+        float angleToOwner = Vector2.Angle(direction, transform.position - owner.transform.position);
 
         // The angle test applies only while returning, since on the way out the angle stays near
         // 0.

@@ -52,12 +52,12 @@ namespace MatrixBasedGame
             if(EnemySpawnPointsParent != null)
             {
                 var i = 0;
-                foreach(var child in EnemySpawnPointsParent)
+                foreach(Transform child in EnemySpawnPointsParent)
                 {
-                    var numberChild = ((Transform)child).Find("NumberSprite");
+                    var numberChild = child.Find("NumberSprite");
                     numberChild.GetComponent<SpriteRenderer>().sprite = SpawnNumberSetter.GetNumberSprite(i);
                     i++;
-                    EnemySpawnPoints.Add((Transform)child);
+                    EnemySpawnPoints.Add(child);
                 }
             }
         }

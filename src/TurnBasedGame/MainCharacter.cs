@@ -12,7 +12,7 @@ namespace TurnBasedGame
 {
     [NonSerialized] public bool isWin;
     [SerializeField] private bool useLight = true;
-    private UnityEngine.Rendering.Universal.Light2D Light;
+    private Light2D Light;
     [SerializeField] private SpriteRenderer spriteRenderer;
 
     private Color targetColor;
@@ -20,7 +20,7 @@ namespace TurnBasedGame
     protected override void Start()
     {
         base.Start();
-        Light = GetComponent<UnityEngine.Rendering.Universal.Light2D>();
+        Light = GetComponent<Light2D>();
         Light.pointLightOuterRadius = ServiceLocator.Get<ProgressManager>().gameConfig.girlRadius;
         Light.enabled = useLight;
         

@@ -110,8 +110,8 @@ public class TurnManager : MonoBehaviour
             return;
         }
 
-        foreach(var child in enemySpawnParentTransform) {
-            enemySpawnTransforms.Add((Transform)child);
+        foreach(Transform child in enemySpawnParentTransform) {
+            enemySpawnTransforms.Add(child);
         }
     }
 
