@@ -207,10 +207,9 @@ public class RoomPanel : MonoBehaviour
             GameObject buttonObj = Instantiate(buttonPrefab, buttonContainer);
             RoomButton button = buttonObj.GetComponent<RoomButton>();
 
-            var prefab = Room.roomPrefab;
             // Room is a fresh variable on each foreach pass, so each listener spawns its own room;
             // the charge is the room's cost plus scoreUp, e.g. cost -5 with scoreUp 2 charges -3.
-            button.btn.onClick.AddListener(() => SpawnRoom(prefab, Room.cost + scoreUp));
+            button.btn.onClick.AddListener(() => SpawnRoom(Room.roomPrefab, Room.cost + scoreUp));
             button.SetupRoomButton(Room, scoreUp);
             
             if (gameManager && Room.cost < 0 && startCoins + gameManager.GetScore() < -Room.cost)

@@ -64,9 +64,7 @@ public class UIButton : MonoBehaviour, IPointerEnterHandler, IPointerClickHandle
                 SceneLoader.Quit();
                 break;
             case ButtonAction.NextTrack:
-                var audioManager = ServiceLocator.Get<MusicAudioManager>();
-                // NextPlaylistTrack is passed 0.5f.
-                audioManager.NextPlaylistTrack(0.5f);
+                ServiceLocator.Get<MusicAudioManager>().NextPlaylistTrack(0.5f);
                 break;
         }
     }

@@ -150,13 +150,12 @@ public class UpgradePanel : MonoBehaviour, IPointerClickHandler
             upgradeToggle.SetContent(upgrade);
             upgradeToggle.CheckCost(coins, upgrade.cost);
 
-            // Each listener holds its own upgrade through this local copy.
-            var currentUpgrade = upgrade;
+            // Each listener holds its own upgrade, since upgrade is a fresh variable on each pass.
             upgradeToggle.toggle.onValueChanged.AddListener((bool isOn) =>
             {
                 if (isOn)
                 {
-                    OnUpgradeSelected(currentUpgrade);
+                    OnUpgradeSelected(upgrade);
                 }
             });
 

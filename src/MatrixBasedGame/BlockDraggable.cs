@@ -129,9 +129,7 @@ namespace MatrixBasedGame
             {
                 return;
             }
-            var highlightCells = fts.Value.Item2;
-
-            lastHoverUpdCells = highlightCells;
+            lastHoverUpdCells = fts.Value.cells;
 
             foreach (var cell in lastHoverUpdCells)
                 cell.Hover = true;
@@ -148,9 +146,7 @@ namespace MatrixBasedGame
 
             var (xy, cell) = res.Value;
 
-            var minPos = xy;
-
-            return (minPos, new List<CellData>{cell});
+            return (xy, new List<CellData>{cell});
         }
     
         public static bool RectTransformsOverlap(RectTransform rect1, RectTransform rect2)
