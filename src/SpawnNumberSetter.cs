@@ -35,7 +35,7 @@ public class SpawnNumberSetter : MonoBehaviour
                 // 3; names that do not parse are skipped.
                 if (int.TryParse(spriteName.Substring(8), out int index))
                 {
-                    if (index >= 0 && index < 9)
+                    if (index >= 0 && index < numberSprites.Length)
                     {
                         numberSprites[index] = sprite;
                     }
