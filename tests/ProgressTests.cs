@@ -91,12 +91,12 @@ public class ProgressTests : Rig
         progress = Progress();
         Assert.Equal(bought, Values(progress.gameConfig));
         Assert.Equal(new[] { 4, 7, 10, 15, 18 }, Costs(progress));
-        Assert.False(progress.IsNewGameDtata());
+        Assert.False(progress.IsNewGameData());
 
         progress.ResetProgress();
         Host.Reset();
         progress = Progress();
-        Assert.True(progress.IsNewGameDtata());
+        Assert.True(progress.IsNewGameData());
         Assert.Equal(new[] { 3, 5, 7, 11, 13 }, Costs(progress));
     }
 }

@@ -37,7 +37,7 @@ public class UpgradeTests : GameTest
 
         Restart();
         Assert.Equal(4 - cost, Service<ProgressManager>().gameConfig.coins);
-        Assert.False(Service<ProgressManager>().IsNewGameDtata());
+        Assert.False(Service<ProgressManager>().IsNewGameData());
         Assert.Equal(bought.cost, Service<ProgressManager>().upgradeListConfig.Upgrades.First(u => u.type == bought.type).cost);
     }
 

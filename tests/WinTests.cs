@@ -28,7 +28,7 @@ public class WinTests : GameTest
         Run("frames 2", "tap Mouse0", "frames 10", "tap F", "frames 150");
         Steer(Heroine, () => new Vector3(0f, 10f, 0f), () => Count("event: OnWin") == 1);
         Assert.Contains("sound: sfx_GlobalWin", log);
-        Assert.True(Service<ProgressManager>().IsNewGameDtata());
+        Assert.True(Service<ProgressManager>().IsNewGameData());
         Assert.Equal(3, Service<ProgressManager>().upgradeListConfig.Upgrades.Find(u => u.type == UpgradeType.Timer).cost);
         Run("frames 1");
         Assert.Equal("Win", Host.ActiveScene);
@@ -40,6 +40,6 @@ public class WinTests : GameTest
         Run("frames 2", "click GoodEnding", "frames 1");
         Assert.Equal("ComicGood", Host.ActiveScene);
         Restart();
-        Assert.True(Service<ProgressManager>().IsNewGameDtata());
+        Assert.True(Service<ProgressManager>().IsNewGameData());
     }
 }

@@ -32,7 +32,7 @@ namespace Client
             upgradeListConfig.Initialize();
         }
 
-        public bool IsNewGameDtata()
+        public bool IsNewGameData()
         {
             return gameConfig.IsOriginal(originalConfig);
         }

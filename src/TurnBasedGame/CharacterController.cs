@@ -22,7 +22,7 @@ public class PlayerController :ICharacterController
     }
 
     public List<IGameAction> GetActionsInFrame(int i) {
-        var currentAcitons = new List<IGameAction>();
+        var currentActions = new List<IGameAction>();
 
         float currentHor = Input.GetAxisRaw("Horizontal");
         float currentVer = Input.GetAxisRaw("Vertical");
@@ -30,7 +30,7 @@ public class PlayerController :ICharacterController
 
         if (input != Vector2.zero) {
             var moveAction = new MoveAction(input.normalized);
-            currentAcitons.Add(moveAction);
+            currentActions.Add(moveAction);
         }
 
         // GetKeyDown can miss presses in frames without a fixed step, and a press fires at the first
@@ -42,15 +42,15 @@ public class PlayerController :ICharacterController
             // The depth between camera and character is dropped before normalizing.
             var shootDir = ((Vector2)(Camera.main.ScreenToWorldPoint(Input.mousePosition) - controlledCharacter.transform.position)).normalized;
             var lightShootAction = new LightShootAction(shootDir);
-            currentAcitons.Add(lightShootAction);
+            currentActions.Add(lightShootAction);
         }
 
         // An idle entry keeps the recorded list aligned one to one with frames.
-        if (currentAcitons.Count == 0) {
-            currentAcitons.Add(new IdleAction());
+        if (currentActions.Count == 0) {
+            currentActions.Add(new IdleAction());
         }
 
-        return currentAcitons;
+        return currentActions;
     }
 
     public void FixedUpdateController(List<IGameAction> actionsInFrame) {
